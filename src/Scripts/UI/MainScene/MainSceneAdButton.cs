@@ -1,0 +1,16 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace ProjectBB
+{
+    public class MainSceneAdButton : MonoBehaviour
+    {
+        public Text rubyAmount;
+
+        public void Awake()
+        {
+            this.rubyAmount.text = 30.ToString();
+        }
+
+    }
+}
