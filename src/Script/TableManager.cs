@@ -34,7 +34,7 @@ namespace ProjectBB
 		{
 			LoginBonusTableData data = new LoginBonusTableData ();
 			data.day = _dayIndex;
-			data.reward = new Reward (_reward_type, _reward_index, _reward_amount);
+			data.reward = new Reward (_reward_type, _reward_index, _reward_amount, null);
 			return data;
 		}
 	}

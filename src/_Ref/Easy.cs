@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 namespace ProjectBB
 {
-	public class Easy
+	public static class Easy
 	{
 		public enum enResolutionMode
 		{
@@ -108,13 +108,13 @@ namespace ProjectBB
 			gameObject.transform.localPosition = pos;
 		}
 
-		public static void SetAlpha(Graphic target, float alpha)
+		public static void SetAlpha(this Graphic target, float alpha)
 		{
 			Color col = target.color;
 			target.color = new Color(col.r, col.g, col.b, alpha);
 		}
 
-		public static void SetAlpha(SpriteRenderer target, float alpha)
+		public static void SetAlpha(this SpriteRenderer target, float alpha)
 		{
 			Color col = target.color;
 			target.color = new Color(col.r, col.g, col.b, alpha);

@@ -124,8 +124,8 @@ public class ClassicModeStepInfo {
 		if (itemCoolTime == 0) {
 			idx = indexList[Random.Range(0, indexList.Count)];
 			indexList.Remove(idx);
-			enObjectType type = enObjectType.ITEM_POWER;
-			if (Random.Range(0, 2) == 0) type = enObjectType.LASER;
+			enObjectType type = enObjectType.ITEM_FORCEUP;
+			if (Random.Range(0, 2) == 0) type = (Random.Range(0, 2) == 0) ? enObjectType.ITEM_XLASER : enObjectType.ITEM_YLASER;
 			list[idx] = StageObjectData.Create(type, 1);
 		}
 

@@ -167,7 +167,7 @@ namespace ProjectBB
         public void CheckDailyMission()
         {
             enDailyMissionState missionState = DataManager.GetInstance().CheckDailyMissionState();
-            if (missionState == enDailyMissionState.STAGE_NOT_OPEN)
+            if (missionState == enDailyMissionState.NO_MISSION)
             {
                 this.dailyMissionButton.gameObject.SetActive(false);                
             }
@@ -459,9 +459,9 @@ namespace ProjectBB
                                             "select", 1);
             HelperManager.Instance.AppsFlyerLogEvent("Click_AD_Rewards", "");
 
-			if (GOS_AppHelper.Instance.isVideoAdsAble)
+			if (TORREREN_AppHelper.Instance.isVideoAdsAble)
 			{
-                GOS_AppHelper.Instance.ShowRewardedAds((bool _result) => 
+                TORREREN_AppHelper.Instance.ShowRewardedAds((bool _result) => 
 				{
 					if (_result)
 					{

@@ -18,7 +18,7 @@ namespace ProjectBB
 
         //세이브 데이터 관련
         private int ruby = 0;                                  ///<summary> 보유 루비 </summary>
-        private enGameMode playMode = enGameMode.CLASSIC;       ///<summary> 현재 선택한 게임모드 </summary>
+        private enGameMode playMode = enGameMode.STAGE_MODE;       ///<summary> 현재 선택한 게임모드 </summary>
         private int playStage = -1;                                  ///<summary> 현재 선택한 스테이지 번호 </summary>
         private List<int> stageStar = new List<int>();          ///<summary> 클래식 모드 스테이지별 획득 별개수 </summary>
         private ClassicModeRecord classicModeBest = null;       ///<summary> 클래식 모드 최고 기록 </summary>

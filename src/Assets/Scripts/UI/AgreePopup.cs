@@ -41,12 +41,12 @@ namespace ProjectBB
 		
 		public void OnEulaButton() {
 			SoundManager._PlaySE(ACIndex.SE_BUTTON);
-			Application.OpenURL(DataManager.GetInstance().GetLanguageType() == GameDefine.enLanguageType.KO ? EULA_KO_LINK : EULA_EN_LINK);
+			Application.OpenURL(DataManager.GetInstance().GetLanguageType() == enLanguageType.KO ? EULA_KO_LINK : EULA_EN_LINK);
 		}
 		
 		public void OnPlivacyPolicyButton() {
 			SoundManager._PlaySE(ACIndex.SE_BUTTON);
-			Application.OpenURL(DataManager.GetInstance().GetLanguageType() == GameDefine.enLanguageType.KO ? POLICY_KO_LINK : POLICY_EN_LINK);
+			Application.OpenURL(DataManager.GetInstance().GetLanguageType() == enLanguageType.KO ? POLICY_KO_LINK : POLICY_EN_LINK);
 		}
 		
 		public void OnAgreeButton() {

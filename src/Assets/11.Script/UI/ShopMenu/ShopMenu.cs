@@ -234,7 +234,7 @@ namespace ProjectBB
 		{
 			SoundManager._PlaySE(ACIndex.SE_BUTTON);
 			base.ClosePopup();
-			if(SceneManager.GetActiveScene().name == "PlayScene")
+			if(UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "PlayScene")
 				HelperManager.Instance.ShowBannerAdsTop();
 		}
 	} //class ShopMenu

@@ -1,0 +1,9 @@
+namespace ProjectBB
+{
+	public enum enRewardFrom
+	{
+		PLAYSTAR_REWARD,
+		LOGINBONUS_REWARD,
+		DAILYMISSION_REWARD,
+	}
+}

@@ -1,0 +1,24 @@
+namespace ProjectBB
+{
+	// The clips SoundManager loads
+	public enum ACIndex
+	{
+		_NONE = 0,
+
+		SE_BUTTON,
+		SE_STAGESTART,
+		SE_STAGECLEAR,
+		SE_GAMEOVER,
+		SE_STAGEFAILED,
+		SE_HITBLOCK,
+		SE_ALERT,
+		SE_GAINBALL,
+		SE_LASER,
+		SE_BOMBBLOCK,
+		SE_BOUNCE,
+		SE_ITEMBOMB,
+		SE_ITEMSPAWNBALL,
+		SE_ITEMREWIND,
+		SE_TITLE,
+	}
+}

@@ -1,0 +1,8 @@
+namespace ProjectBB
+{
+	public enum enCostType
+	{
+		RUBY,
+		CASH,
+	}
+}

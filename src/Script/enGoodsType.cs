@@ -1,0 +1,9 @@
+namespace ProjectBB
+{
+	public enum enGoodsType
+	{
+		RUBY,
+		ITEM,
+		BALL,
+	}
+}
