@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using System.Text;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -87,15 +86,15 @@ namespace UnityEngine
 			bool seen = false;
 			foreach (Selectable s in Object.FindObjectsOfType<Selectable>(false))
 			{
-				if (!(s is Button || s is Toggle) || !s.isActiveAndEnabled || !Names(tree, s, target))
+				if (!(s is Button || s is Toggle) || !s.isActiveAndEnabled || Off(s.transform) || !Names(tree, s, target))
 					continue;
 				seen = true;
-				if (Tappable(tree, s) && (best == null || s.GetInstanceID() > best.GetInstanceID()))
+				if (Tappable(tree, s) && !tree.Covered(s.transform) && (best == null || s.GetInstanceID() > best.GetInstanceID()))
 					best = s;
 			}
 			if (best == null)
 			{
-				Engine.Print("no target " + target + (seen ? " (not interactable)" : ""));
+				Engine.Print("no target " + target + (seen ? " (disabled or covered)" : ""));
 				return;
 			}
 			Component[] on = tree.Parts(best.transform);
@@ -125,7 +124,7 @@ namespace UnityEngine
 		public static void Slide(string target, float value)
 		{
 			Tree tree = new Tree();
-			Slider s = Newest<Slider>(target, x => x.IsInteractable() && Tappable(tree, x));
+			Slider s = Newest<Slider>(target, x => Tappable(tree, x) && !tree.Covered(x.transform));
 			if (s == null)
 				return;
 			Component[] on = tree.Parts(s.transform);
@@ -164,6 +163,18 @@ namespace UnityEngine
 			List<string> lines = new List<string> { "scene " + SceneManager.GetActiveScene().name };
 			foreach (Transform r in tree.Roots)
 				ShowNode(tree, r, false, lines);
+			List<string> shown = new List<string>();
+			for (int i = 0, n = 1; i < lines.Count; i++)
+			{
+				if (i + 1 < lines.Count && lines[i + 1] == lines[i])
+				{
+					n++;
+					continue;
+				}
+				shown.Add(n > 1 ? lines[i] + " (x" + n + ")" : lines[i]);
+				n = 1;
+			}
+			lines = shown;
 			foreach (string l in lines)
 				Engine.Print(l);
 			return string.Join("\n", lines);
@@ -173,29 +184,69 @@ namespace UnityEngine
 		{
 			GameObject go = t.gameObject;
 			string name = go.name;
+			bool off = Off(t);
 			foreach (Component c in tree.Parts(t))
 			{
-				if (c is Behaviour b && !b.enabled)
+				if (off || c is Behaviour b && !b.enabled)
 					continue;
 				if (c is Button || c is Toggle)
 				{
 					Selectable s = (Selectable)c;
 					string label = string.Join(" | ", Labels(tree, t, true));
+					if (label == name)
+						label = "";
 					string on = c is Toggle tg ? (tg.isOn ? " [on]" : " [off]") : "";
-					lines.Add((c is Button ? "button " : "toggle ") + name + (label.Length > 0 ? ": " + label : "") + on + (Tappable(tree, s) ? "" : " [disabled]"));
+					lines.Add((c is Button ? "button " : "toggle ") + name + (label.Length > 0 ? ": " + label : "") + on + State(tree, s));
 					labelled = true;
 				}
 				else if (c is Slider sl)
-					lines.Add("slider " + name + ": " + F(sl.value) + (sl.IsInteractable() ? "" : " [disabled]"));
+					lines.Add("slider " + name + ": " + F(sl.value) + State(tree, sl));
 				else if (c is ScrollRect sr)
 					lines.Add("scroll " + name + ": " + F(sr.verticalNormalizedPosition));
 				else if (c is Text tx && !labelled && tx.text.Length > 0 && Alpha(tx) > 0.01f)
 					lines.Add("text " + name + ": " + Flat(tx.text));
 				else if (c is TextMesh tm && !string.IsNullOrEmpty(tm.text))
-					lines.Add("world " + name + ": " + Flat(tm.text));
+					lines.Add("world " + name + ": " + Flat(tm.text) + At(t));
 			}
 			foreach (Transform k in tree.Kids(t))
 				ShowNode(tree, k, labelled, lines);
+		}
+
+		// A UI object off the screen (its canvas taken to cover the screen) or outside its scroll view.
+		static bool Off(Transform t)
+		{
+			Canvas canvas = null;
+			for (Transform a = t; a != null; a = a.parent)
+			{
+				ScrollRect sr = a == t ? null : a.GetComponent<ScrollRect>();
+				RectTransform v = sr == null ? null : sr.viewport != null ? sr.viewport : (RectTransform)sr.transform;
+				if (v != null && !Inside(v.InverseTransformPoint(t.position), v.pivot, v.sizeDelta))
+					return true;
+				if (a.GetComponent<Canvas>() is Canvas c && c != null)
+					canvas = c;
+			}
+			return canvas != null && !Inside(canvas.transform.InverseTransformPoint(t.position), new Vector2(0.5f, 0.5f), new Vector2(Screen.width, Screen.height));
+		}
+
+		static bool Inside(Vector3 p, Vector2 pivot, Vector2 size)
+		{
+			float x = p.x + pivot.x * size.x, y = p.y + pivot.y * size.y;
+			return x >= -0.5f && x <= size.x + 0.5f && y >= -0.5f && y <= size.y + 0.5f;
+		}
+
+		static string State(Tree tree, Selectable s)
+		{
+			return !Tappable(tree, s) ? " [disabled]" : tree.Covered(s.transform) ? " [covered]" : "";
+		}
+
+		// Where a world object is on the screen, in the pixels drag takes.
+		static string At(Transform t)
+		{
+			Camera cam = Camera.main;
+			if (cam == null)
+				return "";
+			Vector3 p = cam.WorldToScreenPoint(t.position);
+			return " @" + Mathf.RoundToInt(p.x) + "," + Mathf.RoundToInt(p.y);
 		}
 
 		static string F(float v)
@@ -248,7 +299,15 @@ namespace UnityEngine
 		{
 			if (!s.IsInteractable())
 				return false;
-			for (Transform t = s.transform; t != null; t = t.parent)
+			List<Graphic> gs = new List<Graphic>();
+			Graphics(tree, s.transform, gs);
+			return Raycasts(s.transform) && (gs.Count == 0 || gs.Any(g => g.enabled && g.raycastTarget));
+		}
+
+		// No enabled CanvasGroup above t (up to one ignoring its parents) turns raycasts off.
+		static bool Raycasts(Transform t)
+		{
+			for (; t != null; t = t.parent)
 			{
 				CanvasGroup g = t.GetComponent<CanvasGroup>();
 				if (g != null && g.enabled && !g.blocksRaycasts)
@@ -256,9 +315,7 @@ namespace UnityEngine
 				if (g != null && g.enabled && g.ignoreParentGroups)
 					break;
 			}
-			List<Graphic> gs = new List<Graphic>();
-			Graphics(tree, s.transform, gs);
-			return gs.Count == 0 || gs.Any(g => g.enabled && g.raycastTarget);
+			return true;
 		}
 
 		static void Graphics(Tree tree, Transform t, List<Graphic> gs)
@@ -281,7 +338,7 @@ namespace UnityEngine
 					best = s;
 			}
 			if (best == null)
-				Engine.Print("no target " + target + (seen ? " (not interactable)" : ""));
+				Engine.Print("no target " + target + (seen ? " (disabled or covered)" : ""));
 			return best;
 		}
 
@@ -308,10 +365,43 @@ namespace UnityEngine
 			}
 		}
 
-		// The active objects in hierarchy (sibling) order, roots in creation order.
+		// The active objects in hierarchy (sibling) order, roots in creation order; and the draw order:
+		// root canvases by sortingOrder then age, each in hierarchy order.
 		class Tree
 		{
 			public readonly List<Transform> Roots = Object.FindObjectsOfType<Transform>(false).Where(t => t.parent == null).OrderBy(t => t.GetInstanceID()).ToList();
+			Dictionary<Transform, int> order;
+			List<Graphic> screens;
+
+			// A control is covered when a raycast target the size of the screen is drawn over it
+			// (the dimmed background of a newer popup, a fading screen, a tap blocker).
+			public bool Covered(Transform t)
+			{
+				if (order == null)
+				{
+					order = new Dictionary<Transform, int>();
+					foreach (Transform r in Roots.OrderBy(r => r.GetComponent<Canvas>() is Canvas c && c != null ? c.sortingOrder : 0))
+						Number(r);
+					screens = Object.FindObjectsOfType<Graphic>(false).Where(g => g.enabled && g.raycastTarget && Raycasts(g.transform)
+						&& g.rectTransform.sizeDelta.x >= Screen.width && g.rectTransform.sizeDelta.y >= Screen.height).ToList();
+				}
+				return screens.Any(g => order[g.transform] > order[t] && !Under(g.transform, t));
+			}
+
+			void Number(Transform t)
+			{
+				order[t] = order.Count;
+				foreach (Transform k in Kids(t))
+					Number(k);
+			}
+
+			static bool Under(Transform t, Transform top)
+			{
+				for (; t != null; t = t.parent)
+					if (t == top)
+						return true;
+				return false;
+			}
 
 			public Component[] Parts(Transform t)
 			{

@@ -10,8 +10,11 @@ namespace UnityEngine
 		public Rigidbody2D attachedRigidbody => GetComponent<Rigidbody2D>();
 
 		// world shape, set by Refresh: a convex polygon (pts, outward normals) or a circle (wc, wr >= 0)
+		[NonSerialized]
 		internal Vector2[] pts, nrm;
+		[NonSerialized]
 		internal Vector2 wc, min, max;
+		[NonSerialized]
 		internal float wr = -1;
 
 		protected Collider2D()

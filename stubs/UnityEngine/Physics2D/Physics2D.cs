@@ -60,8 +60,13 @@ namespace UnityEngine
 			float left = step;
 			for (int guard = 0; left > 0 && guard < 10000; guard++)
 			{
-				if (b == null || !b.simulated || b.isKinematic || !b.gameObject.activeInHierarchy)
-					break;
+				if (b == null)
+					return;
+				if (!b.simulated || b.isKinematic || !b.gameObject.activeInHierarchy)
+				{
+					b.touching.Clear();
+					return;
+				}
 				CircleCollider2D me = b.GetComponent<CircleCollider2D>();
 				Vector2 v = b.velocity;
 				float sp = v.magnitude;

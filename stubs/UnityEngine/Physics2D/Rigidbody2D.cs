@@ -1,4 +1,5 @@
 // Stand-in for Unity's UnityEngine.Rigidbody2D (ProjectBB's stubs): a ball body that Physics2D moves; no gravity, mass 1.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -20,6 +21,7 @@ namespace UnityEngine
 			set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic;
 		}
 		// colliders this body touches now (contact or trigger overlap)
+		[NonSerialized]
 		internal HashSet<Collider2D> touching = new HashSet<Collider2D>(ReferenceEqualityComparer.Instance);
 
 		protected Rigidbody2D()
