@@ -183,7 +183,8 @@ namespace UnityEngine
 		static void ShowNode(Tree tree, Transform t, bool labelled, List<string> lines)
 		{
 			GameObject go = t.gameObject;
-			string name = go.name;
+			// a copy of a prefab is known by the slot that holds it too (the item buttons)
+			string name = go.name.EndsWith("(Clone)") && t.parent != null ? t.parent.name + "/" + go.name : go.name;
 			bool off = Off(t);
 			foreach (Component c in tree.Parts(t))
 			{
@@ -290,7 +291,8 @@ namespace UnityEngine
 
 		static bool Names(Tree tree, Selectable s, string target)
 		{
-			return s.gameObject.name == target || Labels(tree, s.transform, true).Contains(target);
+			Transform parent = s.transform.parent;
+			return s.gameObject.name == target || parent != null && parent.name == target || Labels(tree, s.transform, true).Contains(target);
 		}
 
 		// A pointer reaches the control: no CanvasGroup above blocks raycasts, and one of its graphics
