@@ -14,12 +14,6 @@ namespace ProjectBB
 
 		private FadeCanvas() { }
 
-		public static FadeCanvas Create()
-		{
-			GameObject viewObject = Instantiate(Resources.Load("Prefabs/Common/FadeCanvas")) as GameObject;
-			return viewObject.GetComponent<FadeCanvas>();
-		}
-
 		public void FadeIn(Action callback, float duration)
 		{
 			Fade(0f, callback, duration);

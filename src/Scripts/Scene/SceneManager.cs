@@ -13,10 +13,6 @@ namespace ProjectBB
 
 		public virtual void Awake()
 		{
-			if (fadeCanvas == null || fadeCanvas.fadeImage == null)
-			{
-				fadeCanvas = FadeCanvas.Create();
-			}
 		}
 
 		public virtual void Start()
