@@ -9,7 +9,7 @@ namespace ProjectBB
 
         public void Awake()
         {
-            this.rubyAmount.text = 30.ToString();
+            this.rubyAmount.text = 10.ToString();
         }
 
     }
