@@ -86,7 +86,7 @@ namespace ProjectBB.Tests
 			DataManager data = SaveReturningPlayer(0, 3);
 			for (int stage = 1; stage <= 10; stage++)
 				data.UpdateBall100ModeBest(stage, 1);
-			UnityEngine.Random.InitState(5);
+			UnityEngine.Random.InitState(1);
 			StartGame();
 			Run("tap 100Balls", "wait 4");
 			int played = PlayScene.GetInstance().GetStageData().stageNumber;
@@ -104,8 +104,12 @@ namespace ProjectBB.Tests
 		public void DailyMissionsFromTenOpenedStagesPayTheirRewardOnceAllThreeAreCleared()
 		{
 			DataManager data = SaveReturningPlayer(0, 1, 1, 1, 1, 1, 1, 1, 1, 1);
-			UnityEngine.Random.InitState(5);
-			StartGame();
+			Engine.Start("TitleScene");
+			while (Scene() != "MainScene")
+				Engine.Frame();
+			// the map draws the missions as it starts
+			UnityEngine.Random.InitState(1);
+			Engine.Run(2f);
 			DateTime noon = DateTime.Today.AddHours(12);
 			TimeSpan left = (DateTime.Now < noon ? noon : noon.AddDays(1)) - DateTime.Now;
 			string shown = Regex.Match(Show(), @"DailyMission: Daily Mission \| Time left (\d\d:\d\d:\d\d)").Groups[1].Value;
