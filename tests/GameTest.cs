@@ -52,6 +52,16 @@ namespace ProjectBB.Tests
 			Engine.Run(seconds);
 		}
 
+		// Starts PlayScene on a stage and waits past the preview, to aiming.
+		protected static PlayField StartStage(int stage)
+		{
+			DataManager.GetInstance().SetPlayStage(enGameMode.STAGE_MODE, stage);
+			Engine.Start("PlayScene");
+			Engine.Run(4f);
+			Assert.Equal(PlayScene.enState.AIM, PlayScene.GetInstance().GetCurState());
+			return PlayScene.GetPlayField();
+		}
+
 		protected static string Scene()
 		{
 			return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;

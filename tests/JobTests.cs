@@ -135,15 +135,6 @@ namespace ProjectBB.Tests
 			Assert.Equal(PlayScene.enState.AIM, PlayScene.GetInstance().GetCurState());
 		}
 
-		private static PlayField StartStage(int stage)
-		{
-			DataManager.GetInstance().SetPlayStage(enGameMode.STAGE_MODE, stage);
-			Engine.Start("PlayScene");
-			Engine.Run(4f);
-			Assert.Equal(PlayScene.enState.AIM, PlayScene.GetInstance().GetCurState());
-			return PlayScene.GetPlayField();
-		}
-
 		// Aims from the field's middle at (x, 1000) and lets go: the shot starts on the next frame.
 		private void Shoot(float x)
 		{
