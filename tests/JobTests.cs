@@ -35,6 +35,10 @@ namespace ProjectBB.Tests
 			Assert.Contains("button Content/StageSlot(Clone): 2\n", map);
 			Assert.Contains("button Content/StageSlot(Clone): 3 [disabled]", map);
 			Assert.Equal(new[] { 3, 0 }, new[] { 1, 2 }.Select(StarsShown));
+			// a pooled slot taken again for a stage with fewer stars shows that stage's stars only
+			StageSlot reused = Object.FindObjectsOfType<StageSlot>().Single(s => s.stageNumberText.text == "1");
+			reused.SetStageData(2, reused.transform.localPosition);
+			Assert.Equal(0, reused.starImage.Count(i => i.sprite == reused.starOnSprite));
 
 			Run("tap 3", "wait 1");
 			Assert.Equal("MainScene", Scene());

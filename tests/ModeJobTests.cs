@@ -114,6 +114,12 @@ namespace ProjectBB.Tests
 			TimeSpan left = (DateTime.Now < noon ? noon : noon.AddDays(1)) - DateTime.Now;
 			string shown = Regex.Match(Show(), @"DailyMission: Daily Mission \| Time left (\d\d:\d\d:\d\d)").Groups[1].Value;
 			Assert.InRange((left - TimeSpan.Parse(shown)).TotalSeconds, -60, 60);
+			// a change of state counts the time left of the new state
+			DailyMissionButton button = UnityEngine.Object.FindObjectOfType<DailyMissionButton>();
+			button.SetButtonState(enDailyMissionState.NO_MISSION);
+			button.SetButtonState(enDailyMissionState.MISSION_DOING);
+			shown = Regex.Match(button.messageText.text, @"\d\d:\d\d:\d\d").Value;
+			Assert.InRange((left - TimeSpan.Parse(shown)).TotalSeconds, -60, 60);
 
 			int[] missions = data.GetDailyMissionData().stageInfoList.Select(m => m.index).ToArray();
 			Assert.Equal(3, missions.Distinct().Count());

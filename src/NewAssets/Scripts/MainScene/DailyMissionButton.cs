@@ -35,7 +35,7 @@ namespace ProjectBB
 		public void SetButtonState(enDailyMissionState _curState)
 		{
 			titleText.text = TableManager.GetText("DailyMissionButtonTitle");
-			TimeSpan remainTime = DataManager.GetInstance().CalculateDailyMissionRemainTime(curState);
+			TimeSpan remainTime = DataManager.GetInstance().CalculateDailyMissionRemainTime(_curState);
 			curState = _curState;
 			remainTimeSecond = remainTime.TotalSeconds;
 			SetMessageText(curState, remainTimeSecond);

@@ -10,6 +10,7 @@ namespace ProjectBB
 
 		public Image[] starImage;
 		public Sprite starOnSprite;
+		public Sprite starOffSprite;
 
         public Text stageNumberText;
 		public Image lockedImage;
@@ -40,6 +41,8 @@ namespace ProjectBB
 
 			this.stageNumberText.text = this.stageNumber.ToString();
             this.lockedImage.gameObject.SetActive(true);
+            foreach (var image in this.starImage)
+                image.sprite = this.starOffSprite;
 
 
 
