@@ -10,7 +10,7 @@ namespace ProjectBB
 	}
 	
 	public class SystemTable {
-		public static string FILENAME = "Systemm";
+		public static string FILENAME = "System";
 		private string buildNumberString = "XXXXXX.XX";
 		
 		public string GetBuildNumberString() {
