@@ -15,10 +15,10 @@ public class BoostIcon : MonoBehaviour {
 	private BoostIcon() { }
 	public static BoostIcon Create(Canvas parent = null) {
 		GameObject obj = Instantiate(Resources.Load("Prefabs/PlayScene/UI/BoostIcon")) as GameObject;
-		BoostIcon framework = obj.GetComponent<BoostIcon>();
+		BoostIcon icon = obj.GetComponent<BoostIcon>();
 
-		framework.Init(Vector3.zero, parent);
-		return framework;
+		icon.Init(Vector3.zero, parent);
+		return icon;
 	}
 	private void Init(Vector3 localPos, Canvas parent) {
 		if (parent != null) {

@@ -1062,11 +1062,11 @@ namespace ProjectBB
 			useItemButtons[(int)itemType - 1].UpdateAmount();
 		}
 
-		public void SetUseItemButtonsEnable(bool flag)
+		public void SetUseItemButtonsEnable(bool enable)
 		{
 			foreach (UseItemButton button in useItemButtons)
 			{
-				button.button.interactable = flag;
+				button.button.interactable = enable;
 			}
 		}
 

@@ -69,7 +69,7 @@ namespace ProjectBB
 
 
 
-        public bool CheckGridPosInvalid(int gridX, int gridY)
+        public bool CheckGridPosValid(int gridX, int gridY)
         {
             if (gridX < 0) return false;
             if (gridX >= GRID_SIZE.x) return false;
@@ -81,7 +81,7 @@ namespace ProjectBB
 
         public void SetObjectToGrid(int gridX, int gridY, StageObject _object)
         {
-            if (!CheckGridPosInvalid(gridX, gridY))
+            if (!CheckGridPosValid(gridX, gridY))
                 return;
 
             objectList[(gridY * GRID_SIZE.x) + gridX] = _object;

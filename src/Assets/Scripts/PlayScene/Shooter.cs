@@ -493,14 +493,14 @@ namespace ProjectBB
         /// <summary>
         /// 공 갯수 표시 텍스트를 보여준다.
         /// </summary>
-        public void ShowBallAmountText(bool flag)
+        public void ShowBallAmountText(bool showFlag)
         {
-            if (ballAmount.gameObject.activeInHierarchy != flag)
+            if (ballAmount.gameObject.activeInHierarchy != showFlag)
             {
-                ballAmount.gameObject.SetActive(flag);
+                ballAmount.gameObject.SetActive(showFlag);
             }
 
-            if (flag)
+            if (showFlag)
             {
                 Vector2 shooterScreenPos = Camera.main.WorldToScreenPoint(transform.position);
                 var verticalLineGap = Screen.width / (PlayField.GRID_SIZE.x + 1);// 한 칸이 몇 픽셀인지

@@ -151,9 +151,9 @@ namespace ProjectBB
 
 			while (randomPriorityList.Count > 0)
 			{
-				int num = randomPriorityList[UnityEngine.Random.Range(0, randomPriorityList.Count)];
-				retValue.Add(num);
-				randomPriorityList.Remove(num);
+				int index = randomPriorityList[UnityEngine.Random.Range(0, randomPriorityList.Count)];
+				retValue.Add(index);
+				randomPriorityList.Remove(index);
 			}
 
 			return retValue;

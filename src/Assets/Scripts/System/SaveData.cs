@@ -37,8 +37,8 @@ namespace ProjectBB
             ruby = dm.GetRuby();
             
             stageStar.Clear();
-            foreach (int stageStarForEach in dm.GetStageStarList())
-                stageStar.Add(stageStarForEach);
+            foreach (int star in dm.GetStageStarList())
+                stageStar.Add(star);
 
             itemList.Clear();
 
@@ -52,8 +52,8 @@ namespace ProjectBB
                 itemList.Add(data.Key, data.Value);
 
             ballList.Clear();
-            foreach (int intForBallList in dm.GetBallList())
-                ballList.Add(intForBallList);
+            foreach (int ballIndex in dm.GetBallList())
+                ballList.Add(ballIndex);
             curBallIndex = dm.GetCurBallIndex();
 
             soundOn = dm.GetSoundOn();

@@ -389,16 +389,16 @@ namespace ProjectBB
 		}
 		
 		public LoginBonusTableData GetLoginBonusTableWithDayIndex(int dayIndex) {
-			LoginBonusTableData loginBonusTable = null;
+			LoginBonusTableData bonusData = null;
 						
 			foreach (LoginBonusTableData data in this.loginBonusTable) {
 				if (data.day == dayIndex) {
-					loginBonusTable = data;
+					bonusData = data;
 					break;
 				}
 			}
 			
-			return loginBonusTable;
+			return bonusData;
 		}
 
 		private void LoadTextTable() {

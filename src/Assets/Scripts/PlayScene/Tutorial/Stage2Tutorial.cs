@@ -22,8 +22,8 @@ namespace ProjectBB
 		public override void ShowTutorial ()
 		{
 			float width = 75;
-			float centerPos = width * -1;
-			float leftPos = width;
+			float leftPos = width * -1;
+			float rightPos = width;
 
 			var barHandleBaseAlpha = barHandleImage.color.a;
 			var handImageBaseScale = handImage.transform.localScale;
@@ -46,9 +46,9 @@ namespace ProjectBB
 			ani.AppendCallback (() => {
 				barHandleImage.SetAlpha (barHandleBaseAlpha);
 			});
-			ani.Append (barHandleImage.transform.DOLocalMoveX (centerPos, moveDuration).SetEase (Ease.InOutSine));
+			ani.Append (barHandleImage.transform.DOLocalMoveX (leftPos, moveDuration).SetEase (Ease.InOutSine));
+			ani.Append (barHandleImage.transform.DOLocalMoveX (rightPos, moveDuration * 2).SetEase (Ease.InOutSine));
 			ani.Append (barHandleImage.transform.DOLocalMoveX (leftPos, moveDuration * 2).SetEase (Ease.InOutSine));
-			ani.Append (barHandleImage.transform.DOLocalMoveX (centerPos, moveDuration * 2).SetEase (Ease.InOutSine));
 			ani.AppendCallback (() => {
 				barHandleImage.SetAlpha (0f);
 			});

@@ -22,11 +22,11 @@ namespace ProjectBB
         public static PreviewChipset Create(StageObjectData objectData, Vector3 localPos,
             GameObject parent = null)
         {
-            var stagePositionTableData = (Instantiate(Resources.Load("Prefabs/PlayScene/PreviewChipset")) as GameObject).GetComponent<PreviewChipset>();
+            var chipset = (Instantiate(Resources.Load("Prefabs/PlayScene/PreviewChipset")) as GameObject).GetComponent<PreviewChipset>();
 
-            stagePositionTableData.Init(objectData, localPos, parent);
+            chipset.Init(objectData, localPos, parent);
 
-            return stagePositionTableData;
+            return chipset;
         }
 
         /// <summary>
