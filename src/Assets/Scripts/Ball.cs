@@ -83,7 +83,7 @@ public class Ball : MonoBehaviour {
 	}
 
 	public void BoostBall() {
-		rigidBody.velocity *= 1.5f;
+		rigidBody.velocity *= PlayScene.BOOST_SPEEDUP;
 	}
 
 	public void ForceUp() {

@@ -428,7 +428,7 @@ namespace ProjectBB
 
 		public static float GetFinalBallSpeed()
 		{
-			float speed = 15.0f;
+			float speed = Shooter.SHOOT_SPEED;
 			for (int i = 0; i < PlayScene.GetInstance().GetBoostCount(); i++)
 			{
 				speed *= BOOST_SPEEDUP;
@@ -626,7 +626,7 @@ namespace ProjectBB
 
 		public override void Awake()
 		{
-			Application.targetFrameRate = 60;
+			Application.targetFrameRate = GameDefine.PLAYSCENE_TARGET_FPS;
 
 			base.Awake();
 
@@ -642,7 +642,7 @@ namespace ProjectBB
 			fadeCanvas.FadeIn(() =>
 			{
 				FSM.SetInitState(new PREVIEWState(this));
-			}, 0.5f);
+			}, FADE_DURATION);
 
 			HelperManager.Instance.ShowBannerAdsTop();
 			HelperManager.Instance.HideBannerAdsTop2();
@@ -810,7 +810,7 @@ namespace ProjectBB
 
 			if (gameMode != enGameMode.CLASSIC_MODE)
 			{
-				int addScore = blockBreakCount * 10;
+				int addScore = blockBreakCount * GameDefine.SCORE_PER_BLOCK;
 				AddScore(addScore);
 				ScoreEffect.Create(addScore, block.transform.localPosition, playField.gameObject);
 			}
@@ -967,7 +967,7 @@ namespace ProjectBB
 
 		public void SetControlBar(float angle)
 		{
-            float value = (angle / 83.0f) * -0.5f + 0.5f;
+            float value = (angle / Shooter.SHOOT_ANGLE_MAX) * -0.5f + 0.5f;
             controlBar.SetSliderValue(value);
         }
 
@@ -990,7 +990,7 @@ namespace ProjectBB
 				return;
 			}
 
-			float value = (controlBar.GetSliderValue() - 0.5f) * -2.0f * 83.0f;
+			float value = (controlBar.GetSliderValue() - 0.5f) * -2.0f * Shooter.SHOOT_ANGLE_MAX;
 			shooter.RotateShooter(value);
 		}
 
@@ -1018,7 +1018,7 @@ namespace ProjectBB
 			shooter.SetUseSliderBar(true);
 			shooter.ShowGuideImages(true);
 
-			float value = (controlBar.GetSliderValue() - 0.5f) * -2.0f * 83.0f;
+			float value = (controlBar.GetSliderValue() - 0.5f) * -2.0f * Shooter.SHOOT_ANGLE_MAX;
 			shooter.RotateShooter(value);
 
 			controlBar.SetTapped(true);
@@ -1192,7 +1192,7 @@ namespace ProjectBB
 			if (shooter.GetBallAmount() > 0)
 			{
 				((SHOOTState)FSM.GetCurStateClass()).AddCurShootDelay(Time.fixedDeltaTime);
-				if (((SHOOTState)FSM.GetCurStateClass()).GetCurShootDelay() >= 0.0505f)
+				if (((SHOOTState)FSM.GetCurStateClass()).GetCurShootDelay() >= Shooter.SHOOT_DELAY)
 				{
 					ShootBall();
 

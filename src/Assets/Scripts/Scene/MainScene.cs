@@ -76,7 +76,7 @@ namespace ProjectBB
         }
 		public override void Awake()
 		{
-			Application.targetFrameRate = STAGESLOT_AMOUNT_IN_SCREEN;
+			Application.targetFrameRate = GameDefine.NORMAL_TARGET_FPS;
 			base.Awake();
 			SoundManager.GetInstance().LoadAllClips();
             this.durationForADCheck = CHECKDURATION_FOR_ADBUTTON;

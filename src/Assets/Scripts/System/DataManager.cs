@@ -451,8 +451,8 @@ namespace ProjectBB
             if (prevStar == lastStar)
                 return rewardCheck;
 
-            int prevIndex = prevStar / 50;
-            int lastIndex = lastStar / 50;
+            int prevIndex = prevStar / RewardTableData.REWARD_STAR_GAP;
+            int lastIndex = lastStar / RewardTableData.REWARD_STAR_GAP;
 
             if (prevIndex == lastIndex)
                 return rewardCheck;
@@ -536,7 +536,7 @@ namespace ProjectBB
         ///< summary> 출첵 보상을 받을 수 있는지 확인. 룰은 : 출첵 보상을 받으신 후로 24시간이 지난 후에 다시 보상을 받으실 수 있습니다. (12:00시 기준)</summary>
         public bool CanGetLoginBonus()
         {
-            if (GetOpenedTotalStageNumber() < (int)GameDefine.LOGINBONUS_START_STAGE)
+            if (GetOpenedTotalStageNumber() < GameDefine.LOGINBONUS_START_STAGE)
                 return false;
             
             System.DateTime gainedTime = loginBonusGainedTime.ToLocalTime();
@@ -592,7 +592,7 @@ namespace ProjectBB
         ///<summary> 현재 데일리 미션 데이터를 확인하고 알맞은 상태 반환 </summary>
         public enDailyMissionState CheckDailyMissionState()
         {
-            if (GetOpenedTotalStageNumber() < (int)GameDefine.DAILYMISSION_START_STAGE)
+            if (GetOpenedTotalStageNumber() < GameDefine.DAILYMISSION_START_STAGE)
                 return enDailyMissionState.NO_MISSION;
 
             if (dailyMissionData == null)

@@ -12,7 +12,7 @@ namespace ProjectBB
 			public ACIndex clipIndex;
 			public List<AudioClip> clipList;
 			public int priority = 100;
-			public float checkTimeGap = 0.05f; // 일정 시간 내에 여럿이 울리는 것을 방지
+			public float checkTimeGap = DEFAULT_CHECK_TIME_GAP; // 일정 시간 내에 여럿이 울리는 것을 방지
 			public System.DateTime lastPlayTime = System.DateTime.MinValue;
 			public ClipData (ACIndex _index, int _priority, float _checkTimeGap, params string[] filenames) 
 			{

@@ -51,7 +51,7 @@ namespace ProjectBB
 		public static StageTableData CreateForClassicMode(ClassicModeStepInfo stepInfo) {
 			StageTableData data = new StageTableData();
 			data.stageNumber = 1;
-			data.stageSize = new Vector2Int(11, 1);
+			data.stageSize = new Vector2Int(PlayField.GRID_SIZE.x, 1);
 			data.ballAmount = 1;
 			
 			data.useObjectTable = new List<StageObjectData>();
@@ -144,11 +144,11 @@ namespace ProjectBB
 		
 		public int CalculateSigmaSum(int blockCount) {
 			int sum = 0;
-			int addSum = 10;
+			int addSum = GameDefine.SCORE_PER_BLOCK;
 			
 			for (int i = 1; i <= blockCount; ++i) {
 				sum += addSum;
-				addSum += 10;
+				addSum += GameDefine.SCORE_PER_BLOCK;
 			}
 			
 			return sum;

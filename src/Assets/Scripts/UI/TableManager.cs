@@ -360,8 +360,8 @@ namespace ProjectBB
 
 		public RewardInfo CalculateRewardInfo(int rewardCount) {
 			--rewardCount;
-			int group = rewardCount / 2;
-			int index = rewardCount % 2;
+			int group = rewardCount / RewardTableData.COUNT_IN_GROUP;
+			int index = rewardCount % RewardTableData.COUNT_IN_GROUP;
 			
 			return new RewardInfo(group, index);
 		}

@@ -32,7 +32,7 @@ namespace ProjectBB
 		}
 		
 		public override void Awake() {
-			Application.targetFrameRate = 30;
+			Application.targetFrameRate = GameDefine.NORMAL_TARGET_FPS;
 			base.Awake();
 
 			// 사운드, 테이블 초기화
@@ -66,7 +66,7 @@ namespace ProjectBB
 				delegate() {
 					StartLogoAnimation();
 				},
-				0.5f
+				FADE_DURATION
 			);
 			
 			// Initialize Helper

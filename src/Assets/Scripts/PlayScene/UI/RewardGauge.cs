@@ -52,7 +52,7 @@ namespace ProjectBB
                 rewardIcon[i].sprite = SpriteList._GetSprite(groupData.rewardList[i].spriteName);
                 rewardIcon[i].SetNativeSize();
 
-                rewardValue[i] = 50 * (i + 1);
+                rewardValue[i] = RewardTableData.REWARD_STAR_GAP * (i + 1);
 
                 SetRewardGet(i, GetGaugeValue() >= rewardValue[i], true);
             }
