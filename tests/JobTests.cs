@@ -5,7 +5,7 @@ using Xunit;
 
 namespace ProjectBB.Tests
 {
-	// One short test a job (../shared/JOBS.md), through the scenes as the player joins them.
+	// Start and consent, the stage map, stage play, stage objects and items, through the scenes as the player joins them.
 	public class JobTests : GameTest
 	{
 		[Fact]

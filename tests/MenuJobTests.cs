@@ -4,7 +4,7 @@ using Xunit;
 
 namespace ProjectBB.Tests
 {
-	// Jobs 11-15 of ../shared/JOBS.md, through the scenes as the player joins them.
+	// Shop, rewarded ads, options, pause and saving, through the scenes as the player joins them.
 	public class MenuJobTests : GameTest
 	{
 		static string BuyFailedText()

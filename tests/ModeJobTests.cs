@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ProjectBB.Tests
 {
-	// Jobs 6-10 of ../shared/JOBS.md, through the scenes as the player joins them.
+	// Classic and 100-ball modes, daily missions, login bonus and star rewards, through the scenes as the player joins them.
 	public class ModeJobTests : GameTest
 	{
 		private static readonly string[] Aims = { "drag 375 400 150 900", "drag 375 400 600 900", "drag 375 400 375 900" };
