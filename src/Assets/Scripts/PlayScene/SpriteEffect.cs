@@ -50,6 +50,7 @@ namespace ProjectBB
 
         Vector3 frameBaseScale = Vector3.one;
         List<SpriteRenderer> iconList = new List<SpriteRenderer>();
+        private Sequence ani;
 
         private WarningFrame()
         {
@@ -100,7 +101,7 @@ namespace ProjectBB
         {
             float fadeTime = 0.18f;
 
-            Sequence ani = DOTween.Sequence();
+            ani = DOTween.Sequence();
 
             ani.Append(imageRenderer.DOFade(frameBaseAlpha, fadeTime).SetEase(Ease.Unset));
             foreach (SpriteRenderer sprite in iconList)
@@ -130,6 +131,12 @@ namespace ProjectBB
             ani.SetLoops(-1);
 
             SoundManager._PlaySE(ACIndex.SE_ALERT);
+        }
+
+        private void OnDestroy()
+        {
+            if (ani != null)
+                ani.Kill();
         }
     }
 }

@@ -259,7 +259,7 @@ namespace ProjectBB
 
 				StageSlotInfo slotInfo = new StageSlotInfo(stageNumber, slotPos);		
 				this.stageSlotInfoList.Add(slotInfo);
-                if (stageNumber <= stageAmount)
+                if (stageNumber > 1)
                 {
                     //화살표 생성
                     GameObject arrow = Instantiate(Resources.Load("Prefabs/MainScene/StageArrow")) as GameObject;

@@ -102,8 +102,15 @@ namespace ProjectBB
             System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
             System.IO.FileStream file = System.IO.File.Open(filePath, System.IO.FileMode.Open);
             
-            SaveData data = (SaveData)bf.Deserialize(file);
-            file.Close();
+            SaveData data;
+            try
+            {
+                data = (SaveData)bf.Deserialize(file);
+            }
+            finally
+            {
+                file.Close();
+            }
 
             return data;
         }

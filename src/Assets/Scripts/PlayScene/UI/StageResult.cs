@@ -460,7 +460,8 @@ namespace ProjectBB
             {
                 HelperManager.Instance.ShowInterstitialAds();
 
-                HelperManager.Instance.LogEvent("classicMoveMenu", "Stage_count", 0);
+                if (gameMode == enGameMode.CLASSIC_MODE)
+                    HelperManager.Instance.LogEvent("classicMoveMenu", "Stage_count", 0);
             }
 
             ClosePopup();

@@ -82,7 +82,10 @@ namespace ProjectBB
             else
             {
                 for (int i = getStar + 1; i <= curStar; i++)
+                {
                     starImage[i - 1].gameObject.SetActive(false);
+                    starFrame[i - 1].enabled = true;
+                }
             }
 
             curStar = getStar;
